@@ -1,0 +1,10 @@
+namespace BubbleManIO.Core.GamePlay
+{
+    /// <summary>
+    /// Anything that can be killed in a battle.
+    /// </summary>
+    public interface IDieable
+    {
+        void Die();
+    }
+}
