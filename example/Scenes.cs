@@ -59,8 +59,8 @@ namespace Example
                 ("m_transformOfObjectToSeek", player.transform), ("m_bias", new Vector3(0, 10, -6)));
             Set(camera.GetComponent<CameraXRay>(), ("m_playerTransform", player.transform),
                 ("m_xRayLayers", (LayerMask)(1 << BuildingsLayer)), ("m_xRayAlpha", 0.2f),
-                ("m_xRayMaterial", new Material { name = "xray", color = new Color(0.6f, 0.6f, 0.6f, 0.2f) }),
-                ("m_defaultMaterial", new Material { name = "building", color = new Color(0.6f, 0.6f, 0.6f) }));
+                ("m_xRayMaterial", new Material { color = new Color(0.6f, 0.6f, 0.6f, 0.2f) }),
+                ("m_defaultMaterial", new Material { color = new Color(0.6f, 0.6f, 0.6f) }));
             camera.GetComponent<BoxCollider>().isTrigger = true;
             camera.GetComponent<Rigidbody>().isKinematic = true;
 

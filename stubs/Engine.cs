@@ -277,7 +277,7 @@ namespace UnityEngine
             }
         }
 
-        public static void Print(Exception e) =>
+        internal static void Print(Exception e) =>
             Console.WriteLine($"{e.GetType().Name}: {e.Message}\n{e.StackTrace?.Split('\n')[0]}");
 
         internal class Routine

@@ -54,8 +54,6 @@ namespace UnityEngine
             where T : Object => Engine.Instantiate(original, position, parent);
 
         internal Object Copy() => (Object)MemberwiseClone();
-
-        public override string ToString() => name;
     }
 #pragma warning restore CS0660, CS0661
 
@@ -109,7 +107,6 @@ namespace UnityEngine
         internal void Attach(Component component)
         {
             component.m_gameObject = this;
-            component.name = name;
             m_components.Add(component);
             Engine.s_components.Add(component);
             if (component is Transform transform)
@@ -242,7 +239,7 @@ namespace UnityEngine
     {
         internal Transform m_parent;
         internal List<Transform> m_children = new List<Transform>();
-        internal Vector3 m_localPosition;
+        private Vector3 m_localPosition;
         private Vector3 m_forward = new Vector3(0, 0, 1);
 
         public Vector3 localScale = new Vector3(1, 1, 1);

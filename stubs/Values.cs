@@ -182,7 +182,6 @@ namespace UnityEngine
 
     public enum KeyCode
     {
-        None = 0,
         Backspace = 8,
         Escape = 27,
     }

@@ -196,7 +196,6 @@ namespace UnityEngine
 
         public void CopyPropertiesFromMaterial(Material source)
         {
-            name = source.name;
             color = source.color;
         }
     }
@@ -269,8 +268,8 @@ namespace UnityEngine.AI
     /// </summary>
     public class NavMeshAgent : Behaviour
     {
-        public float speed = 3.5f;
-        public float acceleration = 8;
+        public float speed;
+        public float acceleration;
         private Vector3? m_destination;
 
         public bool isOnNavMesh => true;

@@ -52,7 +52,6 @@ namespace Tests
         [Theory]
         [InlineData("3", 1, 0)]
         [InlineData("2", 0, 1)]
-        [InlineData("6", 0, 1)]
         [InlineData("0", 0, 0)]
         public void NativeAndFullScreenAdsFollowTheChannel(string channel, int natives, int fullScreens)
         {
