@@ -350,7 +350,8 @@ namespace UnityEngine
             var copies = new Dictionary<Object, Object>();
             GameObject copy = Copy(source, copies);
             copy.name = source.name + "(Clone)";
-            foreach (Component component in copy.GetComponentsInChildren<Component>(true))
+            Component[] components = copy.GetComponentsInChildren<Component>(true);
+            foreach (Component component in components)
             {
                 foreach (FieldInfo field in Fields(component.GetType()).Where(f => typeof(Object).IsAssignableFrom(f.FieldType)))
                 {
@@ -365,7 +366,7 @@ namespace UnityEngine
             {
                 copy.transform.position = position.Value;
             }
-            foreach (Component component in copy.GetComponentsInChildren<Component>(true))
+            foreach (Component component in components)
             {
                 Wake(component);
             }

@@ -43,7 +43,7 @@ namespace UnityEngine
 
         /// <summary>Components of type T, disabled ones too, on active GameObjects, in creation order.</summary>
         public static T[] FindObjectsOfType<T>() where T : Object =>
-            Engine.s_components.OfType<T>().Where(c => Engine.IsLive((c as Component).gameObject)).ToArray();
+            Engine.Live<Component>().OfType<T>().ToArray();
 
         public static T Instantiate<T>(T original) where T : Object => Engine.Instantiate(original, null, null);
 
@@ -126,14 +126,14 @@ namespace UnityEngine
 
         public bool CompareTag(string tag) => this.tag == tag;
 
-        public T GetComponent<T>() => m_components.Where(c => !c.m_destroyed).OfType<T>().FirstOrDefault();
+        public T GetComponent<T>() => GetComponents<T>().FirstOrDefault();
 
         /// <summary>The object itself always, then its active children, depth first.</summary>
         public T GetComponentInChildren<T>() => GetComponentsInChildren<T>().FirstOrDefault();
 
         public T[] GetComponentsInChildren<T>(bool includeInactive = false)
         {
-            var found = new List<T>(m_components.Where(c => !c.m_destroyed).OfType<T>());
+            var found = new List<T>(GetComponents<T>());
             foreach (Transform child in transform.m_children)
             {
                 if (includeInactive || child.gameObject.activeSelf)

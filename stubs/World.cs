@@ -96,7 +96,7 @@ namespace UnityEngine
                     if (Overlap(pair.Item1, pair.Item2))
                     {
                         touching.Add(pair);
-                        if (!s_touching.Contains(pair))
+                        if (!s_touching.Contains(pair) && Kind(pair.Item1, pair.Item2) != "")
                         {
                             messages.Add((pair.Item1, pair.Item2, Kind(pair.Item1, pair.Item2) + "Enter"));
                         }
@@ -111,7 +111,7 @@ namespace UnityEngine
                 }
             }
             s_touching = touching;
-            foreach ((Collider a, Collider b, string message) in messages.Where(m => m.Item3 != "Enter"))
+            foreach ((Collider a, Collider b, string message) in messages)
             {
                 Send(a, b, message);
                 Send(b, a, message);
