@@ -209,6 +209,9 @@ namespace Tests
             Play();
             WaitUntil(() => Player.Size > 0, 1);
             float size = Player.Size;
+            // Only the killer is left after the player.
+            Npcs[0].Die();
+            Npcs[1].Die();
             NPC npc = Npcs[2];
             Grow(npc, 1.17735f);
             npc.transform.position = Player.Position + new Vector3(0, 0, 1);

@@ -42,8 +42,8 @@ namespace BubbleManIO.Core.GamePlay
         {
             m_deltaMilliseconds += Time.deltaTime;
             // Ticks one whole second after more than 1 s has built up; the leftover fraction is
-            // dropped, so the countdown runs slightly slow.
-            if (m_deltaMilliseconds > 1)
+            // dropped, so the countdown runs slightly slow. It stops at zero.
+            if (m_deltaMilliseconds > 1 && m_timeToGameEnd.TotalSeconds > 0)
             {
                 m_timeToGameEnd = m_timeToGameEnd.Subtract(new TimeSpan(0, 0, 1));
                 m_deltaMilliseconds = 0;
@@ -51,8 +51,8 @@ namespace BubbleManIO.Core.GamePlay
             }
 
             // Checked every frame after the win, so WinGame repeats; the condition flag keeps the
-            // ad to a single request.
-            if (m_timeToGameEnd.TotalSeconds == 0 || m_leaderBoard.AliveScalableCreatures.Count == 1)
+            // ad to a single request. A destroyed player has lost, whatever is left.
+            if (m_player != null && (m_timeToGameEnd.TotalSeconds == 0 || m_leaderBoard.AliveScalableCreatures.Count == 1))
             {
                 WinGame();
             }
