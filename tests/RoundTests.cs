@@ -153,6 +153,9 @@ namespace Tests
             Assert.Equal("玩家 #" + npc.ID + " " + (int)npc.Size, TextOf("Row1"));
             Assert.StartsWith("您 ", TextOf("Row2"));
             Assert.Equal(npc.transform, crown.parent);
+            npc.Die();
+            Run("wait 0.04");
+            Assert.Equal(Player.transform, GameObject.Find("Crown(Clone)").transform.parent);
         }
 
         [Fact]
