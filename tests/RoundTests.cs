@@ -193,11 +193,13 @@ namespace Tests
         {
             Play();
             WaitUntil(() => Player.Size > 0, 1);
+            Engine.Set(Npcs[0], "m_explosionParticles", null);
             foreach (NPC npc in Npcs)
             {
                 npc.Die();
             }
             Run("wait 0.1");
+            Assert.Empty(Npcs);
             Assert.NotNull(GameObject.Find("WinPanel"));
             Assert.Equal(1, Calls("PlayNative1"));
             Run("click Restart", "wait 0.04");

@@ -132,8 +132,8 @@ namespace BubbleManIO.Core.GamePlay
                 // Per-frame loop timed with Time.deltaTime until the animation length is reached.
                 yield return new WaitForEndOfFrame();
             }
-            // Equal sizes produce no winner; both creatures just stop.
-            if (Size > scalableCreature.Size)
+            // Equal sizes produce no winner, nor does an opponent destroyed meanwhile; both just stop.
+            if (scalableCreature != null && Size > scalableCreature.Size)
             {
                 Win(scalableCreature);
             }
@@ -151,11 +151,11 @@ namespace BubbleManIO.Core.GamePlay
             // comparison.
             for (int i = 0; i < m_startSpheresToSpawn + Size; i++)
             {
-                // X and Z are random offsets, while Y is the creature's own height plus the spawn
-                // height, and the creature's position is added on top of that.
+                // X and Z are random offsets and Y is the spawn height, all added to the creature's
+                // position.
                 Vector3 randomPosition = new Vector3(
                     Random.Range(-m_sphereSpawnRandomizeRadius, m_sphereSpawnRandomizeRadius),
-                    m_transform.position.y + m_sizeUpIndicatorSpawnHeight, Random.Range(
+                    m_sizeUpIndicatorSpawnHeight, Random.Range(
                         -m_sphereSpawnRandomizeRadius, m_sphereSpawnRandomizeRadius));
                 MeshRenderer sphere = Instantiate(m_sphereToSpawn,
                     m_transform.position + randomPosition, Quaternion.identity).GetComponent<MeshRenderer>();
@@ -170,8 +170,8 @@ namespace BubbleManIO.Core.GamePlay
             if (m_explosionParticles != null)
             {
                 m_explosionParticles.startColor = m_color;
+                Instantiate(m_explosionParticles, m_transform.position, Quaternion.identity).Play();
             }
-            Instantiate(m_explosionParticles, m_transform.position, Quaternion.identity).Play();
             Destroy(gameObject);
         }
     }
