@@ -173,6 +173,10 @@ namespace Tests
             Assert.Equal(1, building.color.a);
             Assert.True(Player.Size > 1);
             Assert.True(camera.position.y - Player.Position.y > 10.1f);
+            // Building B, sunk to the player's height, stands behind the player as the camera sees it.
+            GameObject.Find("Building B").transform.position = Player.Position + new Vector3(0, 0, 3);
+            Run("wait 0.04");
+            Assert.Equal(1, GameObject.Find("Building B").GetComponent<MeshRenderer>().sharedMaterial.color.a);
         }
 
         [Fact]
