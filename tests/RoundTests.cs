@@ -98,7 +98,10 @@ namespace Tests
         [Fact]
         public void NpcHuntsTheVisiblePlayerAndGivesUpWhenItGrowsEightBigger()
         {
-            Play();
+            Run("send AdManager GetChannel 3", "wait 1.1");
+            // Building B stands behind the player as the hunter sees it.
+            GameObject.Find("Building B").transform.position = new Vector3(5, 2, 1);
+            Run("down PlayButton 540 400", "wait 0.02");
             NPC hunter = Npcs[1];
             Run("wait 0.5");
             float x = hunter.transform.position.x;

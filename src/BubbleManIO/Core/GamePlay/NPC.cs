@@ -195,13 +195,12 @@ namespace BubbleManIO.Core.GamePlay
                     continue;
                 }
                 RaycastHit hit;
-                // The ray has infinite length, so any building along that direction blocks sight,
-                // even one behind the target.
+                // The ray ends at the target, so only a building between the two blocks sight.
                 if (Physics.Raycast(
                     m_transform.position + Vector3.up * m_heightOfEyes,
                     (cratureToMurder.Value.position - m_transform.position).normalized,
                     out hit,
-                    Mathf.Infinity,
+                    Vector3.Distance(m_transform.position, cratureToMurder.Value.position),
                     m_buildingsLayers))
                 {
                     continue;
@@ -251,8 +250,9 @@ namespace BubbleManIO.Core.GamePlay
                 if (Vector3.Distance(m_closestSizeSphereTransform.position, m_transform.position) <
                     m_transform.lossyScale.magnitude * 1.6f)
                 {
-                    // Retarget before destroying, because Destroy is deferred to the end of the
-                    // frame and the old sphere would otherwise still be the nearest.
+                    // Destroy is deferred to the end of the frame, so the retarget may pick this
+                    // sphere again; it reads null next frame and is replaced then.
+                    Destroy(m_closestSizeSphereTransform.gameObject);
                     PickNewSizeSphereToFind();
                     m_navigationMeshAgent.speed += 0.02f;
                     // Same growth step as a collision pickup in ScalableCreature, which keeps Size
@@ -261,7 +261,6 @@ namespace BubbleManIO.Core.GamePlay
                     // Acceleration is kept equal to speed so the agent keeps up with its growing
                     // top speed.
                     m_navigationMeshAgent.acceleration = m_navigationMeshAgent.speed;
-                    Destroy(m_closestSizeSphereTransform.gameObject);
                 }
             }
         }
@@ -315,7 +314,7 @@ namespace BubbleManIO.Core.GamePlay
             }
             else
             {
-                Destroy(m_playerInfoIndicatorTransform);
+                Destroy(m_playerInfoIndicatorTransform.gameObject);
             }
         }
 
