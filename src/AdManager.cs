@@ -207,8 +207,8 @@ public class AdManager : SingletonMonoBehaviour<AdManager>
     /// </summary>
     public void OnRewardVideoPlayed()
     {
-        // Throws if onAdPlayed is null, for example after the unrewarded Oppo path cleared it.
-        onAdPlayed();
+        // No reward when onAdPlayed is null, for example after the unrewarded Oppo path cleared it.
+        onAdPlayed?.Invoke();
     }
 
     #endregion
