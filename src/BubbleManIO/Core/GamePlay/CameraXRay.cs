@@ -49,7 +49,8 @@ namespace BubbleManIO.Core.GamePlay
             RaycastHit rcHit;
             rcHit = new RaycastHit();
             var direction = (m_playerTransform.position - m_transform.position).normalized;
-            if (Physics.Raycast(m_transform.position, direction, out rcHit, Vector3.Distance(m_transform.position, m_playerTransform.position), m_xRayLayers))
+            if (Physics.Raycast(m_transform.position, direction, out rcHit,
+                Vector3.Distance(m_transform.position, m_playerTransform.position), m_xRayLayers))
             {
                 // Only one building at a time is made transparent; others in the way are ignored
                 // until it is restored.
