@@ -24,8 +24,16 @@ namespace Tests
 
         private static int Clones(string name) => Object.FindObjectsOfType<Transform>().Count(t => t.gameObject.name == name + "(Clone)");
 
-        /// <summary>The Oppo channel arrives on the splash, then the play button is touched.</summary>
-        private static void Play() => Run("send AdManager GetChannel 3", "wait 1.1", "down PlayButton 540 400", "wait 0.02");
+        /// <summary>
+        /// The Oppo channel arrives on the splash, then the play button is touched; beforeTouch runs
+        /// on the loaded town in between.
+        /// </summary>
+        private static void Play(Action beforeTouch = null)
+        {
+            Run("send AdManager GetChannel 3", "wait 1.1");
+            beforeTouch?.Invoke();
+            Run("down PlayButton 540 400", "wait 0.02");
+        }
 
         private static void WaitUntil(Func<bool> condition, float seconds)
         {
@@ -98,10 +106,8 @@ namespace Tests
         [Fact]
         public void NpcHuntsTheVisiblePlayerAndGivesUpWhenItGrowsEightBigger()
         {
-            Run("send AdManager GetChannel 3", "wait 1.1");
             // Building B stands behind the player as the hunter sees it.
-            GameObject.Find("Building B").transform.position = new Vector3(5, 2, 1);
-            Run("down PlayButton 540 400", "wait 0.02");
+            Play(() => GameObject.Find("Building B").transform.position = new Vector3(5, 2, 1));
             NPC hunter = Npcs[1];
             Run("wait 0.5");
             float x = hunter.transform.position.x;

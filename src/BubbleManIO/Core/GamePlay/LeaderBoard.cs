@@ -67,13 +67,13 @@ namespace BubbleManIO.Core.GamePlay
                 m_scalableCreatures[0].transform)
             {
                 m_bestScalableCreatureTransform = m_bestScalableCreatureTransform = m_scalableCreatures[0].transform;
-                // Unparent before moving so the old leader's scale does not affect placement; the
-                // crown sits two times the leader's x scale above it.
                 if (m_crownTransform == null)
                 {
                     // The crown went with a destroyed leader; the next one gets a new crown.
                     m_crownTransform = Instantiate(m_crownPrefab).transform;
                 }
+                // Unparent before moving so the old leader's scale does not affect placement; the
+                // crown sits two times the leader's x scale above it.
                 m_crownTransform.parent = null;
                 m_crownTransform.position = m_bestScalableCreatureTransform.position +
                     Vector3.up * 2 * m_bestScalableCreatureTransform.lossyScale.x;
