@@ -15,10 +15,10 @@ namespace BubbleManIO.Core.GamePlay
         [SerializeField] private GameObject LosePanel;
 
         private Text m_text;
-        private float m_deltaMilliseconds;
+        private float m_deltaSeconds;
         private LeaderBoard m_leaderBoard;
         private Player m_player;
-        private bool condition = false;
+        private bool m_isAdRequested = false;
 
         /// <summary>
         /// Round length is 3 minutes.
@@ -40,17 +40,17 @@ namespace BubbleManIO.Core.GamePlay
 
         private void Update()
         {
-            m_deltaMilliseconds += Time.deltaTime;
+            m_deltaSeconds += Time.deltaTime;
             // Ticks one whole second after more than 1 s has built up; the leftover fraction is
             // dropped, so the countdown runs slightly slow. It stops at zero.
-            if (m_deltaMilliseconds > 1 && m_timeToGameEnd.TotalSeconds > 0)
+            if (m_deltaSeconds > 1 && m_timeToGameEnd.TotalSeconds > 0)
             {
                 m_timeToGameEnd = m_timeToGameEnd.Subtract(new TimeSpan(0, 0, 1));
-                m_deltaMilliseconds = 0;
+                m_deltaSeconds = 0;
                 m_text.text = m_timeToGameEnd.ToString(@"mm\:ss");
             }
 
-            // Checked every frame after the win, so WinGame repeats; the condition flag keeps the
+            // Checked every frame after the win, so WinGame repeats; m_isAdRequested keeps the
             // ad to a single request. A destroyed player has lost, whatever is left.
             if (m_player != null && (m_timeToGameEnd.TotalSeconds == 0 || m_leaderBoard.AliveScalableCreatures.Count == 1))
             {
@@ -72,10 +72,10 @@ namespace BubbleManIO.Core.GamePlay
             WinPanel.SetActive(true);
 
             // 胜利则播放广告
-            if (!condition)
+            if (!m_isAdRequested)
             {
                 Ad();
-                condition = true;
+                m_isAdRequested = true;
             }
 
         }
@@ -86,10 +86,10 @@ namespace BubbleManIO.Core.GamePlay
             LosePanel.SetActive(true);
 
             // 输了播广告
-            if (!condition)
+            if (!m_isAdRequested)
             {
                 Ad();
-                condition = true;
+                m_isAdRequested = true;
             }
         }
 
