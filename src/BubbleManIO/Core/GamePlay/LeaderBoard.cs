@@ -66,7 +66,7 @@ namespace BubbleManIO.Core.GamePlay
             if (m_scalableCreatures.Count > 0 && m_bestScalableCreatureTransform != 
                 m_scalableCreatures[0].transform)
             {
-                m_bestScalableCreatureTransform = m_bestScalableCreatureTransform = m_scalableCreatures[0].transform;
+                m_bestScalableCreatureTransform = m_scalableCreatures[0].transform;
                 if (m_crownTransform == null)
                 {
                     // The crown went with a destroyed leader; the next one gets a new crown.
@@ -88,11 +88,11 @@ namespace BubbleManIO.Core.GamePlay
             {
                 if (m_scalableCreatures[i] as Player != null)
                 {
-                    m_table[i].text = $"您 " + (int)m_scalableCreatures[i].Size;
+                    m_table[i].text = "您 " + (int)m_scalableCreatures[i].Size;
                 }
                 else
                 {
-                    m_table[i].text = $"玩家 #" + (m_scalableCreatures[i] as NPC).ID + " " + (int)m_scalableCreatures[i].Size;
+                    m_table[i].text = "玩家 #" + (m_scalableCreatures[i] as NPC).ID + " " + (int)m_scalableCreatures[i].Size;
                 }
             }
         }
