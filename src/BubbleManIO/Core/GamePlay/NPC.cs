@@ -52,7 +52,7 @@ namespace BubbleManIO.Core.GamePlay
                 m_id = value;
                 // Requires Start to have created the indicator first; LeaderBoard assigns IDs from
                 // its own Start, so this depends on NPC.Start running before it.
-                m_playerInfoIndicatorTransform.GetComponent<Text>().text = $"玩家 #" + ID;
+                m_playerInfoIndicatorTransform.GetComponent<Text>().text = "玩家 #" + ID;
             }
         }
 
@@ -185,8 +185,8 @@ namespace BubbleManIO.Core.GamePlay
         {
             for (int i = 0; i < m_creaturesToMurder.Count; i++)
             {
-                KeyValuePair<ScalableCreature, Transform> cratureToMurder = m_creaturesToMurder[i];
-                if (cratureToMurder.Key == null)
+                KeyValuePair<ScalableCreature, Transform> creatureToMurder = m_creaturesToMurder[i];
+                if (creatureToMurder.Key == null)
                 {
                     // Dead creatures compare equal to null; step the index back so the shifted
                     // next element is not skipped.
@@ -198,19 +198,19 @@ namespace BubbleManIO.Core.GamePlay
                 // The ray ends at the target, so only a building between the two blocks sight.
                 if (Physics.Raycast(
                     m_transform.position + Vector3.up * m_heightOfEyes,
-                    (cratureToMurder.Value.position - m_transform.position).normalized,
+                    (creatureToMurder.Value.position - m_transform.position).normalized,
                     out hit,
-                    Vector3.Distance(m_transform.position, cratureToMurder.Value.position),
+                    Vector3.Distance(m_transform.position, creatureToMurder.Value.position),
                     m_buildingsLayers))
                 {
                     continue;
                 }
                 else
                 {
-                    if (cratureToMurder.Key.Size + 4 < Size || cratureToMurder.Key is Player)
+                    if (creatureToMurder.Key.Size + 4 < Size || creatureToMurder.Key is Player)
                     {
                         m_animator.StartRunning();
-                        m_currentCreatureToMurder = cratureToMurder;
+                        m_currentCreatureToMurder = creatureToMurder;
                         m_state = HuntBestCreature;
                         return;
                     }
