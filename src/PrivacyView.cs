@@ -11,7 +11,6 @@ public class PrivacyView : MonoBehaviour
         // Only in portrait is the text content looked up; in landscape content stays null.
         if(Screen.width < Screen.height)
         {
-            RectTransform rectTransform = GetComponent<RectTransform>();
             content = transform.Find("popup/scrollview/viewport/text").GetComponent<RectTransform>();
         }
         confirmbtn = transform.Find("popup/confirmbtn").GetComponent<Button>();

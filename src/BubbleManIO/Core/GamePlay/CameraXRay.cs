@@ -47,7 +47,6 @@ namespace BubbleManIO.Core.GamePlay
             }
 
             RaycastHit rcHit;
-            rcHit = new RaycastHit();
             var direction = (m_playerTransform.position - m_transform.position).normalized;
             if (Physics.Raycast(m_transform.position, direction, out rcHit,
                 Vector3.Distance(m_transform.position, m_playerTransform.position), m_xRayLayers))

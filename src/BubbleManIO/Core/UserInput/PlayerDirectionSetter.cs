@@ -51,10 +51,8 @@ namespace BubbleManIO.Core.UserInput
         private Vector3 RayCastUIPointOnPlaneOfPlayerMoving(Vector3 uiPoint, out float rayEnter)
         {
             var ray = m_mainCamera.ScreenPointToRay(uiPoint);
-            float rayEnterTmp = 0;
-            m_planeOfPlayerMoving.Raycast(ray, out rayEnterTmp);
-            rayEnter = rayEnterTmp;
-            return ray.origin + ray.direction * rayEnterTmp;
+            m_planeOfPlayerMoving.Raycast(ray, out rayEnter);
+            return ray.origin + ray.direction * rayEnter;
         }
 
         public void OnPointerDown(PointerEventData eventData)
